@@ -1,0 +1,12 @@
+/// <summary>
+/// Values are ordered; inserting a member shifts the numbers of later ones.
+/// </summary>
+public enum NoteType
+{
+    Down,
+    Up,
+    Big,
+    None,
+    Ignore,
+    IgnoreBreak
+}
