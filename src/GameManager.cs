@@ -136,6 +136,7 @@ public class GameManager : MonoBehaviour
 
     void StartGameOverSequence()
     {
+        if (isEnding) return;
         isEnding = true;
         SoundManager.instance.BGMFadeOut();
         SoundManager.instance.SFXPlay("Failed", failedClip);
