@@ -63,10 +63,11 @@ public static class Scenes
         GameObject upReverseNote = NotePrefab<UpReverseNote>("UpReverseNote", false, explosion);
         Engine.Set(upReverseNote.GetComponent<Note>(), "snowman", Piece("Snowman", upReverseNote, true));
         GameObject bigNote = NotePrefab<BigNote>("BigNote", false, explosion);
+        Note big = bigNote.GetComponent<Note>();
         GameObject head = Piece("Head", bigNote, true);
-        Engine.Set(bigNote.GetComponent<Note>(), "head", head);
-        Engine.Set(bigNote.GetComponent<Note>(), "headRig", head.GetComponent<Rigidbody2D>());
-        Engine.Set(bigNote.GetComponent<Note>(), "bodyRig", Piece("Body", bigNote, true).GetComponent<Rigidbody2D>());
+        Engine.Set(big, "head", head);
+        Engine.Set(big, "headRig", head.GetComponent<Rigidbody2D>());
+        Engine.Set(big, "bodyRig", Piece("Body", bigNote, true).GetComponent<Rigidbody2D>());
 
         NoteSpawner spawner = Make<NoteSpawner>("NoteSpawner");
         Engine.Set(clicker, "spawner", spawner);

@@ -144,15 +144,23 @@ public class GameTests
         Assert.Equal((before + gained, 2, 37), (Game.TotalScore, Game.LineClear, Game.LeftTime));
     }
 
-    [Fact]
-    public void RunningOutOfTimeOrLivesEndsOnTheResultsOnce()
+    /// <summary>
+    /// The game has ended: the results open once, with one "Failed" sound.
+    /// </summary>
+    void AssertResultsOnce()
     {
-        EndGame();
         UILoader results = Find<UILoader>();
         Assert.NotNull(results);
         Wait(5f);
         Assert.Same(results, Find<UILoader>());
         Assert.Equal(1, Shown("♪ failed"));
+    }
+
+    [Fact]
+    public void RunningOutOfTimeOrLivesEndsOnTheResultsOnce()
+    {
+        EndGame();
+        AssertResultsOnce();
 
         screen.GetStringBuilder().Clear();
         Engine.Boot("GameScene");
@@ -163,11 +171,7 @@ public class GameTests
         }
         Assert.True(Game.GameOver);
         Wait(3f);
-        results = Find<UILoader>();
-        Assert.NotNull(results);
-        Wait(5f);
-        Assert.Same(results, Find<UILoader>());
-        Assert.Equal(1, Shown("♪ failed"));
+        AssertResultsOnce();
     }
 
     [Fact]

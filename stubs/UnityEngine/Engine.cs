@@ -80,14 +80,14 @@ namespace UnityEngine
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
 
-            List<MonoBehaviour> behaviours = SceneObjects().SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.awake).ToList();
+            List<MonoBehaviour> behaviours = SceneComponents<MonoBehaviour>().Where(b => b.awake).ToList();
             Each(behaviours, b =>
             {
                 if (b.started) return;
                 b.started = true;
                 Send(b, "Start");
             });
-            foreach (Rigidbody2D body in SceneObjects().SelectMany(g => g.components).OfType<Rigidbody2D>().ToList())
+            foreach (Rigidbody2D body in SceneComponents<Rigidbody2D>().ToList())
             {
                 body.Simulate(Time.deltaTime);
             }
@@ -129,6 +129,8 @@ namespace UnityEngine
         }
 
         internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => g.activeInHierarchy);
+
+        internal static IEnumerable<T> SceneComponents<T>() => SceneObjects().SelectMany(g => g.components).OfType<T>();
 
         internal static void LoadScene(string name)
         {

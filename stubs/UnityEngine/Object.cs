@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public static T FindFirstObjectByType<T>() where T : Object
         {
-            return Engine.SceneObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            return Engine.SceneComponents<T>().FirstOrDefault();
         }
     }
 
