@@ -115,6 +115,9 @@ public class GameTests
         Assert.Equal(3, Shown("ScorePopup(Clone): +150"));
         Assert.Equal((3, 3, 0), (Game.crashedSnowman, Game.savedSnowman, Game.mistakeSnowman));
         Assert.Equal((5, 20), (Game.Life, Game.LeftTime));
+        Wait(0.3f);
+        Transform player = GameObject.FindGameObjectWithTag("Player").transform;
+        Assert.Equal(player.position.x + 10f, Line()[0].transform.position.x, 3);
 
         Press(WrongKey(Line()[0]));
         Assert.Equal((4, 17, score, 3), (Game.Life, Game.LeftTime, Game.TotalScore, Game.crashedSnowman));
@@ -142,6 +145,12 @@ public class GameTests
         int gained = ClearLine();
         Wait(0.4f);
         Assert.Equal((before + gained, 2, 37), (Game.TotalScore, Game.LineClear, Game.LeftTime));
+
+        ClearLine();
+        Wait(0.05f);
+        Press(KeyCode.F);
+        Wait(0.4f);
+        Assert.Equal(player.position.x + 10f, Line()[0].transform.position.x, 3);
     }
 
     /// <summary>

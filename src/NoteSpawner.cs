@@ -240,7 +240,9 @@ public class NoteSpawner : MonoBehaviour
             n.Hitted();
         }
 
-        // Steps 8 units, the note spacing, so the player faces the next note.
+        // Steps 8 units, the note spacing, so the player faces the next note; a running step or
+        // dash is completed first, so the step starts from where it ends.
+        player.DOKill(true);
         Vector3 targetPos = player.position + (Vector3.right * 8f);
         player.DOMove(targetPos, 0.2f)
           .SetEase(Ease.OutQuad)

@@ -54,6 +54,15 @@ namespace DG.Tweening
         }
 
         /// <summary>
+        /// Jumps to the end and runs OnComplete, taking the start value first if not yet started.
+        /// </summary>
+        internal void Complete()
+        {
+            elapsed = duration;
+            Advance();
+        }
+
+        /// <summary>
         /// Takes the start value in the first frame, then advances each frame; true once complete.
         /// </summary>
         internal bool Advance()
@@ -121,9 +130,14 @@ namespace DG.Tweening
             return tween;
         }
 
-        internal static void Kill(object target)
+        internal static void Kill(object target, bool complete)
         {
-            runner?.tweens.RemoveAll(t => ReferenceEquals(t.target, target));
+            if (runner == null) return;
+            foreach (Tween tween in runner.tweens.FindAll(t => ReferenceEquals(t.target, target)))
+            {
+                runner.tweens.Remove(tween);
+                if (complete) tween.Complete();
+            }
         }
 
         internal static float Lerp(float from, float to, float p) => from + (to - from) * p;
@@ -176,11 +190,12 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Kills the target's tweens where they stand, without completing them.
+        /// Kills the target's tweens where they stand or, with complete, first jumps each to its end
+        /// and runs its OnComplete.
         /// </summary>
-        public static void DOKill(this Component target)
+        public static void DOKill(this Component target, bool complete = false)
         {
-            DOTween.Kill(target);
+            DOTween.Kill(target, complete);
         }
 
         public static Tween DOFade(this Image target, float endValue, float duration)
