@@ -10,12 +10,9 @@ public class NoteRandomizer
     {
         noteArr = new int[stageReach];
 
-        int choosedNote = -1;
-
         for (int i = 0; i < noteArr.Length; i++)
         {
-            choosedNote = Random.Range(0, 4);
-            noteArr[i] = choosedNote;
+            noteArr[i] = Random.Range(0, 4);
         }
 
         Debug.Log($"노트 랜덤화 완료! [{string.Join(", ", noteArr)}]");
