@@ -58,8 +58,8 @@ public class NoteSpawner : MonoBehaviour
         Vector3 finalEndPos = player.position;
         positionManager.ResetWorld();
 
-        float resetRandomJump = finalEndPos.x - player.position.x;
-        player.position = finalEndPos - new Vector3(resetRandomJump, 0, 0);
+        float resetJump = finalEndPos.x - player.position.x;
+        player.position = finalEndPos - new Vector3(resetJump, 0, 0);
 
         // The new line starts 50 units ahead, with garodung 4.1 units behind that spot as in
         // FirstSpawnNotes.

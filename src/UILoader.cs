@@ -17,12 +17,12 @@ public class UILoader : MonoBehaviour
 
     void Start()
     {
-        int temp = GameManager.Instance.TotalScore;
+        int totalScore = GameManager.Instance.TotalScore;
         savedSnowmanCnt.text = GameManager.Instance.savedSnowman.ToString();
         mistakeSnowmanCnt.text = GameManager.Instance.mistakeSnowman.ToString();
         crashedSnowmanCnt.text = GameManager.Instance.crashedSnowman.ToString();
-        resultText.text = temp.ToString();
-        string rank = GetRank(temp);
+        resultText.text = totalScore.ToString();
+        string rank = GetRank(totalScore);
         rankText.text = rank;
         ApplyRankSprite(rank);
         // Destroys the GameManager instance; anything reading GameManager.Instance after this
